@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace VallaTra.Utils
+{
+    public class CameraCullDistances : MonoBehaviour
+    {
+        [SerializeField] private float[] distances;
+        void Start()
+        {
+            GetComponent<Camera>().layerCullDistances = distances;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace VallaTra.Utils
+{
+    public class ChangeImageForAMAZON : MonoBehaviour
+    {
+        public Sprite amazonVersionSprite;
+
+        void Start()
+        {
+        }
+    }
+}
