@@ -19,6 +19,8 @@ namespace VallaTra.Game {
 
         [SerializeField] 
         private float timeJetpackEnabled = 20;
+        [SerializeField]
+        private float hitForce;
 
         public float TimeJetpackEnabled {
             get => timeJetpackEnabled;
@@ -61,6 +63,18 @@ namespace VallaTra.Game {
             MaxHealth = Health;
             ActivateJetpack(false);
             playerAnimal.Jumped += PlayJumpSound;
+        }
+
+        private void OnTriggerEnter(Collider other) {
+            var damagable = other.GetComponentInParent<IDamagable>();
+            if (damagable != null && damagable != (IDamagable) this) {
+                damagable.GetHit(this, Damage);
+            }
+
+            var destructible = other.GetComponentInParent<Destructible>();
+            if (destructible != null) {
+                destructible.Interract(transform.position, hitForce);
+            }
         }
 
         private void OnDisable() {

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace VallaTra.Game
+{
+    public class PathPointSpawner : MonoBehaviour
+    {
+        public List<Transform> objects;
+    }
+}

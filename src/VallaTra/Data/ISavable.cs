@@ -1,0 +1,9 @@
+namespace VallaTra.Data
+{
+    public interface ISavable
+    {
+        void Load();
+        void LoadDefault();
+        void Save();
+    }
+}
