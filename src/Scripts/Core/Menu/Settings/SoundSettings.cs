@@ -29,6 +29,7 @@ namespace VallaTra.Menu.Settings
         void Start()
         {
             soundEnumerator = new EnumGenerator<SoundState>();
+            while (soundEnumerator.GetNext() != CurrentSoundState) { }
             SetStateText(CurrentSoundState);
             SetAudioSettings(CurrentSoundState);
             moveRightButton.onClick.AddListener(() => { ChangeState(); });

@@ -8,7 +8,6 @@ namespace VallaTra.Menu.Customization
 
         protected override void Start()
         {
-            base.Start();
             if (tuskTransform == null)
             {
                 tuskTransform = dressTransform.Find("Husks");
@@ -18,6 +17,7 @@ namespace VallaTra.Menu.Customization
             {
                 tuskTransform.GetChild(i).gameObject.SetActive(false);
             }
+            base.Start();
         }
 
         protected override bool IsBought(int hatNum)
