@@ -57,8 +57,9 @@ namespace VallaTra.Menu.Upgrades
         {
             if (info.MaxUpgradeLevel > info.CurrentUpgradeLevel && UpgradeController.CanPlayerBuyUpgrade(info))
             {
-                UpgradeController.Buy(info.Price);
+                var price = info.Price;
                 info.CurrentUpgradeLevel++;
+                UpgradeController.Buy(price);
                 UpgradeController.Save();
             }
         }
