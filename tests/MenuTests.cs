@@ -1,5 +1,4 @@
 using Xunit;
-using static PigTests.GameHost;
 
 namespace PigTests
 {
@@ -13,8 +12,8 @@ namespace PigTests
             var settings = output.Substring(0, output.IndexOf("> click SettingsBack"));
             Assert.Contains("SettingsMenu", settings);
             Assert.DoesNotContain("PlayButton", settings);
-            Assert.Contains("PlayButton [button]", LastScreen(output));
-            Assert.DoesNotContain("SettingsMenu", LastScreen(output));
+            Assert.Contains("PlayButton [button]", game.Screen);
+            Assert.DoesNotContain("SettingsMenu", game.Screen);
         }
     }
 }
