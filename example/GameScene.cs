@@ -185,7 +185,8 @@ namespace PigExample
             var list = new Transform[8];
             for (var i = 0; i < list.Length; i++)
             {
-                list[i] = Obj("Start" + (i + 1), starts, false).transform;
+                list[i] = At("Start" + (i + 1), starts, i < 6 ? 5 * i : 0, 0, 0).transform;
+                list[i].gameObject.SetActive(false);
                 if (i >= 6)
                 {
                     Circles(list[i]);

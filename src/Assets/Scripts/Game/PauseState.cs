@@ -39,7 +39,7 @@ namespace VallaTra.Game
             openPauseMenuButton.onClick.AddListener(() => { gamePauseScreen.SetActive(true); timeController.Pause(); });
             continueButton.onClick.AddListener(() => { gamePauseScreen.SetActive(false); timeController.Resume(); });
             continueButton2.onClick.AddListener(() => { gamePauseScreen.SetActive(false); timeController.Resume(); });
-            menuButton.onClick.AddListener(() => { sceneLoader.Load("menu"); });
+            menuButton.onClick.AddListener(() => { timeController.Resume(); sceneLoader.Load("menu"); });
             restartButton.onClick.AddListener(() => { sceneLoader.Load(levelData.CurrentLevel.sceneName); });
         }
     }
