@@ -176,7 +176,7 @@ namespace PigExample
             var text = go.GetComponent<Text>();
             if (text != null)
             {
-                parts.Add("\"" + text.text + "\"" + (text.color.a < 1 ? F(" (alpha {0:0.00})", text.color.a) : ""));
+                parts.Add("\"" + text.text + "\"" + (text.color.a < 1 ? F(" (alpha {0:0.00})", Mathf.Clamp01(text.color.a)) : ""));
             }
 
             var mesh = go.GetComponent<TextMesh>();

@@ -98,9 +98,9 @@ namespace VallaTra.Game
             health -= damage;
             if (health <= 0)
             {
+                GameState.instance.AddScores(10);
                 Interract(damager.Position, destructionForce);
                 StartCoroutine(ReturningInPull());
-                GameState.instance.AddScores(10);
             }
             Singleton<SoundController>.Instance.Play("carHit", UnityEngine.Random.Range(0.8f, 1.2f), UnityEngine.Random.Range(0.8f, 1.2f));
         }
