@@ -28,10 +28,19 @@ namespace PigTests
             yield return "wait 5";
             yield return "screen";
             var human = game.Where("Human(Clone)").First();
-            for (var i = 0; i < 3; i++)
+            yield return GameHost.Move(human);
+            // Away across the road (the path runs along x = ±40 and z = ±40), so only a chase closes the gap.
+            var across = System.Math.Abs(System.Math.Abs(human.x) - 40) < System.Math.Abs(System.Math.Abs(human.z) - 40);
+            var away = across ? (x: human.x + 10, y: 0f, z: human.z) : (x: human.x, y: 0f, z: human.z + 10);
+            yield return GameHost.Move(away);
+            yield return "wait 3";
+            yield return "screen";
+            human = game.Where("Human(Clone)").OrderBy(p => (p.x - away.x) * (p.x - away.x) + (p.z - away.z) * (p.z - away.z)).First();
+            Assert.InRange(across ? away.x - human.x : away.z - human.z, 0, 7);
+            for (var i = 0; i < 2; i++)
             {
                 yield return GameHost.Move(human);
-                yield return GameHost.Move((human.x + 10, 0, human.z));
+                yield return GameHost.Move(away);
             }
 
             yield return "wait 0.1";
