@@ -194,7 +194,7 @@ namespace PigExample
             var image = go.GetComponent<Image>();
             if (image != null && button == null)
             {
-                parts.Add(F("fill {0:0.00}", image.fillAmount));
+                parts.Add(F("fill {0:0.00}", Mathf.Clamp01(image.fillAmount)));
             }
 
             var slider = go.GetComponent<Slider>();

@@ -11,7 +11,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
         OutElastic
     }
 
