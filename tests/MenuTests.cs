@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using PigExample;
+using UnityEngine;
+using VallaTra.Menu;
 using Xunit;
 
 namespace PigTests
@@ -17,6 +20,27 @@ namespace PigTests
             Assert.DoesNotContain("PlayButton", settings);
             Assert.Contains("PlayButton [button]", game.Screen);
             Assert.DoesNotContain("SettingsMenu", game.Screen);
+
+            // A third level under the settings: back from it, then back again, reaches the main menu.
+            game.Play(_ => SettingsSubMenu());
+            Assert.Contains("PlayButton [button]", game.Screen);
+            Assert.DoesNotContain("SettingsMenu", game.Screen);
+        }
+
+        static IEnumerable<string> SettingsSubMenu()
+        {
+            var canvas = Object.FindObjectOfType<NavigationController>().transform.parent;
+            var settings = canvas.Find("SettingsMenu");
+            var nav = Make.Obj("SubNav", null, false);
+            var sub = Make.Obj("SubMenu", canvas, false);
+            Make.Add<BackButtonNavigationElement>(nav, "element", sub, "otherNavigationElementsToOpen", new NavigationElement[0],
+                "openButtons", new[] { Make.Button("SubButton", settings) }, "closeAllOtherWindows", true,
+                "backButton", Make.Button("SubBack", sub.transform));
+            nav.SetActive(true);
+            foreach (var command in new[] { "click SettingsButton", "click SubButton", "click SubBack", "click SettingsBack", "screen" })
+            {
+                yield return command;
+            }
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace VallaTra.Menu
         {
             elementCallStack.Pop();
 
-            NavigationElement next = elementCallStack.Peek();
+            NavigationElement next = elementCallStack.Pop();
 
             return next;
         }
