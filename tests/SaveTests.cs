@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using VallaTra.Data;
 using Xunit;
 
 namespace PigTests
@@ -23,6 +25,26 @@ namespace PigTests
             Assert.DoesNotContain("BuyTusk", custom);
             Assert.Contains("Level3 [button]\n", game.Screen);
             Assert.Contains("Level4 [button, can't be clicked]", game.Screen);
+
+            // A save from before the last level, upgrade, skin and tusk were added loads what it holds.
+            var data = GameData.Instance;
+            foreach (var (holder, field) in new (object, string)[]
+            {
+                (data.levelData, "levels"), (data.upgradeData, "elements"), (data.customiztionData, "skins"), (data.customiztionData, "tusks")
+            })
+            {
+                var f = holder.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var all = (System.Array)f.GetValue(holder);
+                var fewer = System.Array.CreateInstance(all.GetType().GetElementType(), all.Length - 1);
+                System.Array.Copy(all, fewer, fewer.Length);
+                f.SetValue(holder, fewer);
+            }
+
+            data.saveData.Save();
+            game.Run("click PlayButton", "screen");
+            Assert.Equal("10", game.Text("Money"));
+            Assert.Contains("Level3 [button]\n", game.Screen);
+            Assert.Contains("Level8 [button, can't be clicked]", game.Screen);
         }
 
         [Fact]

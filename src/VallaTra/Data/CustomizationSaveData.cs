@@ -82,7 +82,7 @@ namespace VallaTra.Data
         {
             for (int i = 0; i < arrayToLoadInfoInto.Length; i++)
             {
-                arrayToLoadInfoInto[i].bought = loadedArray[i];
+                arrayToLoadInfoInto[i].bought = i < loadedArray.Length && loadedArray[i];
             }
         }
 

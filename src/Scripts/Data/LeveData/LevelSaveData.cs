@@ -17,8 +17,8 @@ namespace VallaTra.Data.Levels
         {
             for (int i = 0; i < Data.Count; i++)
             {
-                Data[i].opened = openedLevels[i];
-                Data[i].completed = completedLevels[i];
+                Data[i].opened = i < openedLevels.Length && openedLevels[i];
+                Data[i].completed = i < completedLevels.Length && completedLevels[i];
             }
         }
 

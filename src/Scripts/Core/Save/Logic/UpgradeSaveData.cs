@@ -15,7 +15,7 @@ namespace VallaTra.Data
         {
             for (int i = 0; i < Data.Count; i++)
             {
-                Data[i].CurrentUpgradeLevel = currentUpgradeLevel[i];
+                Data[i].CurrentUpgradeLevel = i < currentUpgradeLevel.Length ? currentUpgradeLevel[i] : 0;
             }
         }
 
