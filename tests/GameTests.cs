@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
+using VallaTra.Game;
 using Xunit;
 using static PigTests.GameHost;
 
@@ -28,6 +30,20 @@ namespace PigTests
             Assert.Equal("Scores: 0/100", game.Text("LevelState"));
             Assert.Equal("0", game.Text("Coins"));
             Assert.Contains("Health fill 1.00", game.Screen);
+
+            // The HUD turned off and on again still follows the level's scores.
+            game.Play(g => TwoCoins(g).SelectMany(command => command == "wait 3" ? HudOffAndOn() : new[] { command })
+                .Concat(new[] { "wait 0.1", "screen" }));
+            Assert.Equal("Scores: 15/100", game.Text("LevelState"));
+        }
+
+        static IEnumerable<string> HudOffAndOn()
+        {
+            var hud = Object.FindObjectOfType<HUDController>();
+            hud.enabled = false;
+            yield return "wait 0.1";
+            hud.enabled = true;
+            yield return "wait 3";
         }
 
         [Fact]
@@ -185,6 +201,10 @@ namespace PigTests
             game.Run(Then(StartLevel(7), "down Flying", "wait 1", "up Flying", "screen").ToArray());
             Assert.DoesNotContain("JetFlame", game.Screen);
             Assert.Contains("Flying [button]", game.Screen);
+
+            // Let go while the game is paused: the flight ends when it goes on.
+            game.Run(Then(StartLevel(7), "down Flying", "wait 1", "click PauseButton", "up Flying", "click ContinueButton", "wait 1", "screen").ToArray());
+            Assert.DoesNotContain("JetFlame", game.Screen);
         }
 
         [Fact]

@@ -48,6 +48,11 @@ namespace VallaTra.Game {
         private void OnEnable() {
             Singleton<GameData>.Instance.moneyData.MoneyChanged += ChangeCoinsText;
             player.HealthChanged += ChangeHealthBar;
+            if (level != null) {
+                GameState.instance.BotKill += ChangeLevelTextState;
+                GameState.instance.CarDestroyed += ChangeLevelTextState;
+                GameState.instance.LevelScoresChanged += Instance_LevelScoresChanged;
+            }
         }
 
         internal void StartTimer(float time) {

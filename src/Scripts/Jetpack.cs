@@ -57,13 +57,26 @@ namespace VallaTra.Game {
             }
         }
 
+        // A press or release in a rendered frame with no physics step is kept for the next step.
+        bool buttonPressed, buttonReleased;
+        int lastStepFrame;
+
+        private void Update() {
+            if (lastStepFrame != Time.frameCount) {
+                buttonPressed |= CrossPlatformInputManager.GetButtonDown(FLYING);
+                buttonReleased |= CrossPlatformInputManager.GetButtonUp(FLYING);
+            }
+        }
+
         private void FixedUpdate() {
             if (!active) {
                 return;
             }
 
-            bool jetpackButtonPressed = CrossPlatformInputManager.GetButtonDown(FLYING);
-            bool jetpackButtonReleased = CrossPlatformInputManager.GetButtonUp(FLYING);
+            bool jetpackButtonPressed = buttonPressed || CrossPlatformInputManager.GetButtonDown(FLYING);
+            bool jetpackButtonReleased = buttonReleased || CrossPlatformInputManager.GetButtonUp(FLYING);
+            buttonPressed = buttonReleased = false;
+            lastStepFrame = Time.frameCount;
 
             if (jetpackButtonPressed) {
                 currentFlyState = true;
