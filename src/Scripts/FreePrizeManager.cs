@@ -85,7 +85,7 @@ namespace VallaTra.Menu.FreePrize
         {
             rewardObject.SetActive(true);
             LastReward = DateTime.Now;
-            var item = UnityEngine.Random.Range(minPrize, maxPrize);
+            var item = UnityEngine.Random.Range(minPrize, maxPrize + 1);
             Singleton<GameData>.Instance.moneyData.Money += item;
             prizeText.text = item.ToString();
         }

@@ -90,7 +90,7 @@ namespace VallaTra.Game {
             float iCount = 50;
             for (int i = 0; i < iCount; i++) {
                 var r2 = UnityEngine.Random.insideUnitCircle * spawnMaxRadius;
-                var randomPosition = new Vector3(r2.x, heightOfSpawnRaycast, r2.y) + playerTr.position;
+                var randomPosition = new Vector3(r2.x + playerTr.position.x, heightOfSpawnRaycast, r2.y + playerTr.position.z);
                 if (Vector3.Distance(new Vector3(randomPosition.x, 0, randomPosition.z), new Vector3(playerTr.transform.position.x, 0, playerTr.transform.position.z)) < spawnMinRadius) {
                     continue;
                 }

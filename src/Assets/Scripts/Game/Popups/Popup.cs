@@ -44,7 +44,7 @@ namespace VallaTra.Game
                 if(currentTime > freezeTime)
                 {
                     transform.Translate(Vector3.up * Time.deltaTime * speed);
-                    currentColor.a = 1f - Mathf.Clamp01(currentTime / time);
+                    currentColor.a = 1f - Mathf.Clamp01((currentTime - freezeTime) / time);
                     textMesh.color = currentColor;
                 }
                 yield return null;

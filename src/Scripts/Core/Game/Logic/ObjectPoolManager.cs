@@ -28,7 +28,7 @@ namespace VallaTra.Game
             }
         }
 
-        public GameObject Acquire(string goPrefabPath, Vector3 position = default(Vector3), Quaternion rotation = default(Quaternion))
+        public GameObject Acquire(string goPrefabPath, Vector3 position = default(Vector3), Quaternion? rotation = null)
         {
             GameObject go = null;
             Stack<GameObject> stack;
@@ -47,7 +47,7 @@ namespace VallaTra.Game
             }
 
             go.transform.position = position;
-            go.transform.rotation = rotation;
+            go.transform.rotation = rotation ?? Quaternion.identity;
             go.SetActive(true);
             return go;
         }

@@ -21,7 +21,7 @@ namespace VallaTra.Menu.Settings
         void Start()
         {
             namesQualitySettings = QualitySettings.names;
-            SetQualityLevel(IndexCurrentQuality);
+            IndexCurrentQuality = SetQualityLevel(IndexCurrentQuality);
             SetCurrentQualityText(IndexCurrentQuality);
 
             moveRightButton.onClick.AddListener(() =>

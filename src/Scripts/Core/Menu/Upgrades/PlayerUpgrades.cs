@@ -22,8 +22,12 @@ namespace VallaTra.Menu.Upgrades
             player = GetComponent<Game.Player>();
             animal = GetComponent<Animal>();
             upgrades = Singleton<GameData>.Instance.upgradeData;
-            UpgradeController.Upgraded += CalculatePlayerStats;
             CalculatePlayerStats();
+        }
+
+        private void OnEnable()
+        {
+            UpgradeController.Upgraded += CalculatePlayerStats;
         }
 
         private void OnDisable()
