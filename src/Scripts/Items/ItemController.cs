@@ -38,7 +38,7 @@ namespace VallaTra.Game {
         public void ReturnInPull(GameObject objToDelete) {
             if (spawnedObjects.Contains(objToDelete)) {
                 spawnedObjects.Remove(objToDelete);
-                ObjectPoolManager.Instance.Release(objToDelete.gameObject);
+                ObjectPoolManager.Instance.Release(objToDelete);
             }
         }
 
@@ -55,7 +55,7 @@ namespace VallaTra.Game {
                 }
                 if (objToDelete != null) {
                     spawnedObjects.Remove(objToDelete);
-                    ObjectPoolManager.Instance.Release(objToDelete.gameObject);
+                    ObjectPoolManager.Instance.Release(objToDelete);
                     objToDelete = null;
                 }
             }

@@ -73,9 +73,7 @@ namespace VallaTra.Game
 
         private int GetScoresForLevel(Level currentLevel, GameTimeController time)
         {
-            var scores =  GameState.instance.Scores;
-
-            return scores;
+            return GameState.instance.Scores;
         }
 
         internal void LevelFinished(int reward = 0, int scores = 0, int xp = 0)

@@ -41,9 +41,7 @@ namespace VallaTra.Menu
         {
             elementCallStack.Pop();
 
-            NavigationElement next = elementCallStack.Pop();
-
-            return next;
+            return elementCallStack.Pop();
         }
     }
 }

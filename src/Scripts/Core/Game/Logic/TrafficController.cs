@@ -148,8 +148,7 @@ namespace VallaTra.Game
                     closiestSpawnerDistance = dist;
                 }
             }
-            Transform closiestPoint = GetClosiestPoint(closiestSpawner, objTransformPos);
-            return closiestPoint;
+            return GetClosiestPoint(closiestSpawner, objTransformPos);
         }
 
         private Transform GetClosiestPoint(PathPointSpawner closiestSpawner, Vector3 objTransformPos)
