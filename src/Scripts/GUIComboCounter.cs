@@ -19,7 +19,7 @@ namespace VallaTra.Game {
         [SerializeField]
         private Image comboHitImage;
 
-        float lastTimeBotDied;
+        float lastTimeScoresAdded;
         int comboCount;
         bool newScoreAdding;
         private Color totalScoresStartColor;
@@ -35,7 +35,7 @@ namespace VallaTra.Game {
             ChangeScores();
             comboText.text = string.Empty;
             comboHitGameobject.SetActive(false);
-            lastTimeBotDied = Time.time;
+            lastTimeScoresAdded = Time.time;
             GameState.instance.ScoresChanged += ChangeComboCounter;
         }
 
@@ -51,8 +51,8 @@ namespace VallaTra.Game {
         private void ChangeComboCounter(int scores) {
             newScoreAdding = true;
             float time = Time.time;
-            var timeBetweenItems = time - lastTimeBotDied;
-            lastTimeBotDied = Time.time;
+            var timeBetweenItems = time - lastTimeScoresAdded;
+            lastTimeScoresAdded = Time.time;
             if (timeBetweenItems > comboCooldown) {
                 comboCount = 1;
             }
@@ -66,10 +66,10 @@ namespace VallaTra.Game {
             comboHitGameobject.SetActive(true);
             comboText.text = comboCount.ToString();
             StopAllCoroutines();
-            StartCoroutine(FadeInComboInfo());
+            StartCoroutine(FadeOutComboInfo());
         }
 
-        private IEnumerator FadeInComboInfo() {
+        private IEnumerator FadeOutComboInfo() {
             newScoreAdding = false;
             comboHitImage.color = new Color(comboHitImage.color.r, comboHitImage.color.g, comboHitImage.color.b, 1);
             comboText.color = new Color(comboText.color.r, comboText.color.g, comboText.color.b, 1);

@@ -14,10 +14,10 @@ namespace VallaTra.Game
             objectToFade.SetActive(true);
             textUI.text = text;
             StopAllCoroutines();
-            StartCoroutine(FadeInComboInfo());
+            StartCoroutine(FadeOutText());
         }
 
-        private IEnumerator FadeInComboInfo()
+        private IEnumerator FadeOutText()
         {
             textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1);
             float fadeStep = 0.01f;

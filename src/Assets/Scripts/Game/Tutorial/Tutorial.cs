@@ -49,7 +49,7 @@ namespace VallaTra.Game
         
         IEnumerator StartTutorial(float delay)
         {
-            yield return new WaitForSeconds(1f);
+            yield return new WaitForSeconds(delay);
             
             message.ShowWithPause(moveJoystickStr, moveJoystickStrShort);
             SetActiveAndInactiveElements(1);

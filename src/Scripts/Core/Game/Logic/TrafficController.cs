@@ -169,7 +169,7 @@ namespace VallaTra.Game
             return closiestPoint;
         }
 
-        private Vector3? FindPositionForSpawn(string car)
+        private Vector3? FindPositionForSpawn(string movingObjName)
         {
             int iterationsMax = 50;
             for (int i = 0; i < iterationsMax; i++)
