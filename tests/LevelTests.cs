@@ -9,7 +9,7 @@ namespace PigTests
     {
         static readonly string[] Items = { "Coin(Clone)", "JetPack(Clone)" };
 
-        // Job 14: each goal finishes its level with the WinMenu.
+        // Each goal finishes its level with the WinMenu.
 
         [Theory]
         [InlineData(2, 100)]
@@ -135,7 +135,7 @@ namespace PigTests
             yield return "screen";
         }
 
-        // Job 15: a win adds the reward, shows the scores, opens and saves the next level; the video doubles the reward.
+        // A win adds the reward, shows the scores, opens and saves the next level; the video doubles the reward.
         [Fact]
         public void WinRewardsAndOpensTheNextLevel()
         {
@@ -220,7 +220,7 @@ namespace PigTests
             yield return "screen";
         }
 
-        // Job 16: health at 0 shows the game over screen, whose restart button starts the level again.
+        // Health at 0 shows the game over screen, whose restart button starts the level again.
         [Fact]
         public void HealthAtZeroShowsGameOverAndRestartRestarts()
         {
@@ -247,7 +247,7 @@ namespace PigTests
             Assert.Contains("Health fill 1.00", game.Screen);
         }
 
-        // Rule: in a timed level the timer counts down from 1:00 and, run out, ends the level as lost; the menu button leaves.
+        // In a timed level the timer counts down from 1:00 and, run out, ends the level as lost; the menu button leaves.
         [Fact]
         public void TimerRunningOutLosesTheTimedLevel()
         {
